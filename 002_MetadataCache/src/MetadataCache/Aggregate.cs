@@ -1,0 +1,11 @@
+namespace EntityORM.Core
+{
+    public enum Aggregate
+    {
+        Count,
+        Sum,
+        Largest,
+        Average,
+        Smallest
+    }
+}

@@ -1,0 +1,9 @@
+namespace EntityORM.Core
+{
+    public enum AutoNumberReturnType
+    {
+        Return,
+        OutputParameter,
+        Requery
+    }
+}

@@ -1,0 +1,13 @@
+namespace FieldKinds
+{
+    internal enum FieldKind
+    {
+        Text,
+        Integer,
+        Long,
+        Decimal,
+        DateTime,
+        Boolean,
+        Binary
+    }
+}

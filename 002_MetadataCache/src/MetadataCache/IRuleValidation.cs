@@ -1,0 +1,7 @@
+namespace EntityORM.Core
+{
+    public interface IRuleValidation
+    {
+        bool IsValid(object value);
+    }
+}

@@ -1,0 +1,8 @@
+namespace EntityORM.Core
+{
+    public enum JoinCastType
+    {
+        Text,
+        Number
+    }
+}

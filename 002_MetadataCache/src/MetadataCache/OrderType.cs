@@ -1,0 +1,8 @@
+namespace EntityORM.Core
+{
+    public enum OrderType
+    {
+        Ascendente = 1,
+        Descendente
+    }
+}

@@ -1,0 +1,13 @@
+namespace EntityORM.Core
+{
+    public enum PersisteCode
+    {
+        OperationComplete,
+        OperationCanceled,
+        NothingToDo,
+        CreateError,
+        UpdateError,
+        DeleteError,
+        RuleValidationFailed
+    }
+}
