@@ -158,7 +158,7 @@ public class SqlServer : IDataProvider
 	{
             get
             {
-                return AutoNumberReturnType.ScopeIdentity;
+                return AutoNumberReturnType.Return;
             }
         }
 

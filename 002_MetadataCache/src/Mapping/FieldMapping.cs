@@ -231,7 +231,7 @@ namespace Mapping
             {
                 switch (GetDataType())
                 {
-                    case FieldKind.String:
+                    case FieldKind.Text:
                         typedValue = value.ToString();
                         break;
                     case FieldKind.Integer:

@@ -159,7 +159,7 @@ namespace EntityORM
         {
             get
             {
-                return EntityORM.Core.AutoNumberReturnType.SelectCommand;
+                return EntityORM.Core.AutoNumberReturnType.OutputParameter;
             }
         }
 

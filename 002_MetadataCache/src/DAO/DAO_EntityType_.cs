@@ -1,0 +1,6 @@
+namespace EntityORM.Core
+{
+    internal class DAO<EntityType> : BaseDAO<EntityType>
+    {
+    }
+}

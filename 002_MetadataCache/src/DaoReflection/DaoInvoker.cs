@@ -1,0 +1,14 @@
+using System;
+
+namespace DaoReflection
+{
+    internal class DaoInvoker
+    {
+        private Type entityType;
+
+        public DaoInvoker(Type entityType)
+        {
+            this.entityType = entityType;
+        }
+    }
+}

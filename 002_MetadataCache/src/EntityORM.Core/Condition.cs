@@ -1,0 +1,77 @@
+namespace EntityORM.Core
+{
+    /// <summary>
+    /// Used to hold the where expression of a <see cref="Query"/>.
+    /// </summary>
+    public class Condition
+    {
+        private string expression;
+
+        /// <summary>
+        /// Gets the where expression.
+        /// </summary>
+        /// <returns>A string expression, null while there is none.</returns>
+        public string GetExpression()
+        {
+            return expression;
+        }
+
+        /// <summary>
+        /// Sets the where expression.
+        /// </summary>
+        /// <param name="expression">A string expression.</param>
+        public void SetExpression(string expression)
+        {
+            this.expression = expression;
+        }
+
+        /// <summary>
+        /// Returns the where expression, null while there is none.
+        /// </summary>
+        public override string ToString()
+        {
+            return expression;
+        }
+
+        /// <summary>
+        /// Used to compare a property of an entity with a value.
+        /// </summary>
+        /// <param name="propertyName">A string expression representing property name.</param>
+        /// <returns>An object whose comparison with a string gives the expression of that comparison.</returns>
+        public static ConditionMember Member(string propertyName)
+        {
+            return new ConditionMember(propertyName);
+        }
+
+#pragma warning disable 660, 661
+        /// <summary>
+        /// A property of an entity in a where expression.
+        /// </summary>
+        public class ConditionMember
+        {
+            private string propertyName;
+
+            internal ConditionMember(string propertyName)
+            {
+                this.propertyName = propertyName;
+            }
+
+            /// <summary>
+            /// Gives the expression that the property equals the value.
+            /// </summary>
+            public static string operator ==(ConditionMember member, string value)
+            {
+                return string.Format("${0}$ = '{1}'", member.propertyName, value);
+            }
+
+            /// <summary>
+            /// Gives the expression that the property differs from the value.
+            /// </summary>
+            public static string operator !=(ConditionMember member, string value)
+            {
+                return string.Format("${0}$ <> '{1}'", member.propertyName, value);
+            }
+        }
+#pragma warning restore 660, 661
+    }
+}
