@@ -158,7 +158,7 @@ namespace MetadataCache
             if (PropertyHasAttribute(property, typeof(AggregateAttribute)))
             {
                 object attribute = property.GetCustomAttributes(typeof(AggregateAttribute), true)[0];
-                return new Nullable<Aggregate>((Aggregate)attribute.GetType().GetProperty(TextHelpers.DecodeBase64("")).GetValue(attribute, null));
+                return new Nullable<Aggregate>((Aggregate)attribute.GetType().GetProperty(TextHelpers.DecodeBase64("QQBnAGcAcgBlAGcAYQB0AGUA")).GetValue(attribute, null));
             }
             return null;
         }
@@ -168,7 +168,7 @@ namespace MetadataCache
             if (PropertyHasAttribute(property, typeof(DefaultValueAttribute)))
             {
                 object attribute = property.GetCustomAttributes(typeof(DefaultValueAttribute), true)[0];
-                return attribute.GetType().GetProperty(TextHelpers.DecodeBase64("")).GetValue(attribute, null);
+                return attribute.GetType().GetProperty(TextHelpers.DecodeBase64("VgBhAGwAdQBlAA==")).GetValue(attribute, null);
             }
             return null;
         }
@@ -193,7 +193,7 @@ namespace MetadataCache
             if (PropertyHasAttribute(property, attributeType))
             {
                 object attribute = property.GetCustomAttributes(attributeType, true)[0];
-                return attribute.GetType().GetProperty(TextHelpers.DecodeBase64("")).GetValue(attribute, null).ToString();
+                return attribute.GetType().GetProperty(TextHelpers.DecodeBase64("VgBhAGwAdQBlAA==")).GetValue(attribute, null).ToString();
             }
             return defaultValue.ToString();
         }

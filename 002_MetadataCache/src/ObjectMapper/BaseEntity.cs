@@ -30,8 +30,10 @@ namespace EntityORM.Core
 
                     ChangedProperties.Clear(); // clear previous changes.
                 }
-
-                entityState = value; // assign new state.
+                else
+                {
+                    entityState = value; // assign new state.
+                }
             }
         }
 
