@@ -1,38 +1,10 @@
 namespace EntityORM.Core
 {
     /// <summary>
-    /// Used to hold the where expression of a <see cref="Query"/>.
+    /// Used to hold the where expression of a <see cref="Query"/>, as <see cref="Order"/> holds its order by expression.
     /// </summary>
-    public class Condition
+    public class Condition : Order
     {
-        private string expression;
-
-        /// <summary>
-        /// Gets the where expression.
-        /// </summary>
-        /// <returns>A string expression, null while there is none.</returns>
-        public string GetExpression()
-        {
-            return expression;
-        }
-
-        /// <summary>
-        /// Sets the where expression.
-        /// </summary>
-        /// <param name="expression">A string expression.</param>
-        public void SetExpression(string expression)
-        {
-            this.expression = expression;
-        }
-
-        /// <summary>
-        /// Returns the where expression, null while there is none.
-        /// </summary>
-        public override string ToString()
-        {
-            return expression;
-        }
-
         /// <summary>
         /// Used to compare a property of an entity with a value.
         /// </summary>

@@ -1,14 +1,14 @@
 namespace EntityORM.Core
 {
     /// <summary>
-    /// Used to hold the order by expression of a <see cref="Query"/>.
+    /// Used to hold the order by expression of a <see cref="Query"/>; <see cref="Condition"/> holds its where expression the same way.
     /// </summary>
     public class Order
     {
         private string expression;
 
         /// <summary>
-        /// Gets the order by expression.
+        /// Gets the expression.
         /// </summary>
         /// <returns>A string expression, null while there is none.</returns>
         public string GetExpression()
@@ -17,7 +17,7 @@ namespace EntityORM.Core
         }
 
         /// <summary>
-        /// Sets the order by expression.
+        /// Sets the expression.
         /// </summary>
         /// <param name="expression">A string expression.</param>
         public void SetExpression(string expression)
@@ -26,7 +26,7 @@ namespace EntityORM.Core
         }
 
         /// <summary>
-        /// Returns the order by expression, null while there is none.
+        /// Returns the expression, null while there is none.
         /// </summary>
         public override string ToString()
         {
