@@ -164,7 +164,7 @@ public class SqlServer : IDataProvider
 
 	public string GetSelectCommand(Query query)
 	{
-		StringBuilder stringBuilder = new StringBuilder(StringHelper.DecodeBase64Text(""));
+		StringBuilder stringBuilder = new StringBuilder(StringHelper.DecodeBase64Text("cwBlAGwAZQBjAHQAIAA="));
 		if (query.Limit > 0)
 		{
 			stringBuilder.Append(string.Format(StringHelper.DecodeBase64Text("dABvAHAAIAB7ADAAfQAgAA=="),query.Limit));
@@ -200,9 +200,9 @@ public class SqlServer : IDataProvider
 			stringBuilder.Remove(stringBuilder.Length - 2, 2);
 		}
 		AppendColumIf(stringBuilder, query.SumItems, StringHelper.DecodeBase64Text("cwB1AG0A"));
-		AppendColumIf(stringBuilder, query.LargestItems, StringHelper.DecodeBase64Text(""));
+		AppendColumIf(stringBuilder, query.LargestItems, StringHelper.DecodeBase64Text("bQBhAHgA"));
 		AppendColumIf(stringBuilder, query.AverageItems, StringHelper.DecodeBase64Text("YQB2AGcA"));
-		AppendColumIf(stringBuilder, query.SmallestItems, StringHelper.DecodeBase64Text(""));
+		AppendColumIf(stringBuilder, query.SmallestItems, StringHelper.DecodeBase64Text("bQBpAG4A"));
 		stringBuilder.Append(string.Format(StringHelper.DecodeBase64Text("IABmAHIAbwBtACAAewAwAH0AIAA="),query.TableName));
 		stringBuilder.Append(string.Format(StringHelper.DecodeBase64Text("ewAwAH0AIAA="),query.JoinCondition));
 		if (query.Condition.ToString() != null)

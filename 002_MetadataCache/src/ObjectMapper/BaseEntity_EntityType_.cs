@@ -129,7 +129,7 @@ namespace EntityORM.Core
                     {
                         if (dataReader.Read())
                         {
-                            memberStructure.WriteValue(this, BaseDAO<EntityType>.GetTypedValue(dataReader, memberStructure, false)); // Set the value of property.
+                            memberStructure.WriteValue(this, BaseDAO<EntityType>.GetTypedValue(dataReader, memberStructure, true)); // Set the value of property.
                         }
                     }
                 }

@@ -80,10 +80,10 @@ namespace ProxyGeneration
             {
                 ILGenerator iLGenerator = typeBuilder.DefineMethod("get_" + property.Name, MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.SpecialName, property.PropertyType, null).GetILGenerator();
                 iLGenerator.Emit(OpCodes.Ldarg_0);
-                iLGenerator.Emit(OpCodes.Call, property.GetGetMethod());
-                iLGenerator.Emit(OpCodes.Ldarg_0);
                 iLGenerator.Emit(OpCodes.Ldstr, property.Name);
                 iLGenerator.Emit(OpCodes.Call, baseType.GetMethod("OnLazyLoading", BindingFlags.Instance | BindingFlags.Public));
+                iLGenerator.Emit(OpCodes.Ldarg_0);
+                iLGenerator.Emit(OpCodes.Call, property.GetGetMethod());
                 iLGenerator.Emit(OpCodes.Ret);
             }
         }

@@ -165,7 +165,7 @@ namespace EntityORM
 
         public string GetSelectCommand(EntityORM.Core.Query query)
         {
-            System.Text.StringBuilder builder = new System.Text.StringBuilder(TextUtil.DecodeBase64Unicode(""));
+            System.Text.StringBuilder builder = new System.Text.StringBuilder(TextUtil.DecodeBase64Unicode("cwBlAGwAZQBjAHQAIAA="));
 
             // BUild comm
             if (query.IsDistinct)
@@ -210,13 +210,13 @@ namespace EntityORM
             AppendAggregates(builder, query.SumItems, TextUtil.DecodeBase64Unicode("cwB1AG0A"));
 
             // Write max if there is one
-            AppendAggregates(builder, query.LargestItems, TextUtil.DecodeBase64Unicode(""));
+            AppendAggregates(builder, query.LargestItems, TextUtil.DecodeBase64Unicode("bQBhAHgA"));
 
             // Write avg if there is one
             AppendAggregates(builder, query.AverageItems, TextUtil.DecodeBase64Unicode("YQB2AGcA"));
 
             // Write min if there is one
-            AppendAggregates(builder, query.SmallestItems, TextUtil.DecodeBase64Unicode(""));
+            AppendAggregates(builder, query.SmallestItems, TextUtil.DecodeBase64Unicode("bQBpAG4A"));
 
             // Write the from
             builder.Append(string.Format(TextUtil.DecodeBase64Unicode("IABmAHIAbwBtACAAewAwAH0AIAA="), query.TableName));
