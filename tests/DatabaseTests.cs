@@ -19,6 +19,16 @@ namespace EntityORM.Tests
         public virtual string Text { get; set; }
     }
 
+    [MapTo("lazy_tags")]
+    public class LazyTag : BaseEntity<LazyTag>
+    {
+        [PrimaryKey]
+        public virtual string Code { get; set; }
+
+        [LazyLoading]
+        public virtual string Label { get; set; }
+    }
+
     [MapTo("sales")]
     public class Sale : BaseEntity<Sale>
     {
@@ -66,7 +76,9 @@ namespace EntityORM.Tests
         {
             UseSqliteFile(new SqlServer(),
                 "create table lazy_notes (Id integer, note_text text)",
-                "insert into lazy_notes values (1, 'first'), (2, 'second')");
+                "insert into lazy_notes values (1, 'first'), (2, 'second')",
+                "create table lazy_tags (Code text, Label text)",
+                "insert into lazy_tags values ('o''k', 'quoted'), ('x', 'other')");
 
             LazyNote stored = BaseEntity<LazyNote>.New();
             stored.Id = 2;
@@ -78,6 +90,11 @@ namespace EntityORM.Tests
             added.Id = 2;
             Assert.Null(added.Text);
             Assert.Contains("Text", added.PendingLazyLoadingProperties);
+
+            LazyTag tag = BaseEntity<LazyTag>.New();
+            tag.Code = "o'k";
+            tag.EntityState = EntityState.Unchanged;
+            Assert.Equal("quoted", tag.Label);
         }
 
         [Fact]

@@ -23,6 +23,8 @@ namespace EntityORM.Tests
         public virtual List<MappedOrderLine> Lines { get; set; }
 
         public virtual MappedOrderInvoice Invoice { get; set; }
+
+        public string Caption { get { return "Order " + Id; } }
     }
 
     public class MappedOrderLine : BaseEntity<MappedOrderLine>
@@ -67,6 +69,7 @@ namespace EntityORM.Tests
             Assert.Empty(order.Lines);
             Assert.IsAssignableFrom<MappedOrderInvoice>(order.Invoice);
             Assert.Equal(new[] { "Note" }, order.PendingLazyLoadingProperties);
+            Assert.Equal("Order 0", order.Caption);
 
             Query query = new Query(typeof(MappedOrder), 0, new Condition());
             Assert.Equal("orders_table", query.TableName);

@@ -16,11 +16,21 @@ namespace EntityORM.Core
         /// <returns>An <see cref="IDataReader"/> representing the result of specified query.</returns>
         public IDataReader GetDataReader(Query query)
         {
-            using (IDbCommand dbCommand = getCommand(getConnection()))
-            {
-                dbCommand.CommandText = Config.DataProvider.GetSelectCommand(query);
+            IDbConnection connection = getConnection();
 
-                return dbCommand.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                using (IDbCommand dbCommand = getCommand(connection))
+                {
+                    dbCommand.CommandText = Config.DataProvider.GetSelectCommand(query);
+
+                    return dbCommand.ExecuteReader(CommandBehavior.CloseConnection);
+                }
+            }
+            catch
+            {
+                connection.Close(); // The reader closes the connection only once it is handed out.
+                throw;
             }
         }
 

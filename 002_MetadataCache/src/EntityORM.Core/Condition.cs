@@ -33,7 +33,7 @@ namespace EntityORM.Core
             /// </summary>
             public static string operator ==(ConditionMember member, string value)
             {
-                return string.Format("${0}$ = '{1}'", member.propertyName, value);
+                return string.Format("${0}$ = '{1}'", member.propertyName, value?.Replace("'", "''"));
             }
 
             /// <summary>
@@ -41,7 +41,7 @@ namespace EntityORM.Core
             /// </summary>
             public static string operator !=(ConditionMember member, string value)
             {
-                return string.Format("${0}$ <> '{1}'", member.propertyName, value);
+                return string.Format("${0}$ <> '{1}'", member.propertyName, value?.Replace("'", "''"));
             }
         }
 #pragma warning restore 660, 661

@@ -27,25 +27,25 @@ namespace MetadataCache
         public static DaoInvoker GetDao(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.Name].GetDao();
+            return entries[type.FullName].GetDao();
         }
 
         public static bool IsDistinct(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.Name].GetTable().GetIsDirty();
+            return entries[type.FullName].GetTable().GetIsDirty();
         }
 
         public static string GetTableName(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.Name].GetTable().GetTableName();
+            return entries[type.FullName].GetTable().GetTableName();
         }
 
         public static List<FieldMapping> GetColumns(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.Name].GetTable().GetKeyFields();
+            return entries[type.FullName].GetTable().GetKeyFields();
         }
 
         public static FieldMapping FindColumn(Type type, string propertyName)
@@ -65,13 +65,13 @@ namespace MetadataCache
         public static List<FieldMapping> GetPrimaryKeys(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.Name].GetTable().GetDataFields();
+            return entries[type.FullName].GetTable().GetDataFields();
         }
 
         public static List<FieldMapping> GetAutoNumberColumns(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.Name].GetTable().GetComputedFields();
+            return entries[type.FullName].GetTable().GetComputedFields();
         }
 
         public static bool HasLazyColumns(Type type)
@@ -101,15 +101,23 @@ namespace MetadataCache
         private static void EnsureLoaded(Type type)
         {
             EntityMetadata metadata;
-            if (!entries.ContainsKey(type.Name))
+            if (!entries.ContainsKey(type.FullName))
             {
                 metadata = new EntityMetadata();
                 metadata.SetIsDirty(TypeHasAttribute(type, typeof(DistinctAttribute)));
                 metadata.SetTableName(GetMappedName(type));
-                entries.Add(type.Name, new CacheEntry(new DaoInvoker(type), metadata));
-                metadata.SetKeyFields(BuildColumns(type));
-                metadata.SetDataFields(SelectIdentityFields(metadata.GetKeyFields()));
-                metadata.SetComputedFields(SelectValidatedFields(metadata.GetKeyFields()));
+                entries.Add(type.FullName, new CacheEntry(new DaoInvoker(type), metadata));
+                try
+                {
+                    metadata.SetKeyFields(BuildColumns(type));
+                    metadata.SetDataFields(SelectIdentityFields(metadata.GetKeyFields()));
+                    metadata.SetComputedFields(SelectValidatedFields(metadata.GetKeyFields()));
+                }
+                catch
+                {
+                    entries.Remove(type.FullName); // Keep no entry whose columns could not be built.
+                    throw;
+                }
             }
         }
 
@@ -326,6 +334,10 @@ namespace MetadataCache
 
         private static bool IsEntityReference(PropertyInfo property)
         {
+            if (property.PropertyType.BaseType == null) // An interface or object has no base type to look at.
+            {
+                return false;
+            }
             Type[] interfaces = property.PropertyType.BaseType.GetInterfaces();
             return interfaces.Length == 1 && interfaces[0] == typeof(IEntityProxy);
         }
@@ -342,7 +354,7 @@ namespace MetadataCache
                 if (relatedProperty.IsDefined(typeof(RelationAttribute), true))
                 {
                     RelationAttribute relation = (RelationAttribute)relatedProperty.GetCustomAttributes(typeof(RelationAttribute), true)[0];
-                    if (relation.EntityType.Name == ownerType.Name)
+                    if (relation.EntityType.FullName == ownerType.FullName)
                     {
                         return new RelationMapping(isOneToMany, relatedType, BuildColumnByName(ownerType, relation.Property), BuildColumn(relatedType, relatedProperty));
                     }

@@ -62,7 +62,7 @@ namespace ProxyGeneration
 
             foreach (PropertyInfo propertyInfo in entityType.GetProperties())
             {
-                if (!propertyInfo.IsDefined(typeof(NotExistsAttribute), false) && propertyInfo.GetSetMethod().IsVirtual)
+                if (!propertyInfo.IsDefined(typeof(NotExistsAttribute), false) && propertyInfo.GetSetMethod() != null && propertyInfo.GetSetMethod().IsVirtual)
                 {
                     DefineGetter(_typeBuilder, entityType, propertyInfo);
                     DefineSetter(_typeBuilder, entityType, propertyInfo);
