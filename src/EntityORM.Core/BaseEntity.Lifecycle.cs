@@ -21,21 +21,21 @@ namespace EntityORM.Core
             // iterate through uninitialize entity properties and instantiate them if it's a one-to-many and many to many collection.
             foreach (FieldMapping entityAttributesStructure in EntityMetadataCache.GetColumns(entityType.GetType()))
             {
-                if (entityAttributesStructure.IsAggregated())
+                if (entityAttributesStructure.HasRelation())
                 {
                     // to hold type.
                     Type type = null;
 
                     // if it is a collection.
-                    if (entityAttributesStructure.GetAggregateKind().GetIsOneToMany())
+                    if (entityAttributesStructure.GetRelation().GetIsOneToMany())
                     {
                         // get a reference to current collection item type.
-                        type = typeof(EntityList<>).MakeGenericType(entityAttributesStructure.GetAggregateKind().GetRelatedEntityType());
+                        type = typeof(EntityList<>).MakeGenericType(entityAttributesStructure.GetRelation().GetRelatedEntityType());
                     }
                     else
                     {
                         // get type of property.
-                        type = EntityProxyFactory.CreateProxy(entityAttributesStructure.GetAggregateKind().GetRelatedEntityType(), EntityState.Added).GetType();
+                        type = EntityProxyFactory.CreateProxy(entityAttributesStructure.GetRelation().GetRelatedEntityType(), EntityState.Added).GetType();
                     }
 
                     // initialize property with an instance of type.
@@ -77,7 +77,7 @@ namespace EntityORM.Core
 
             foreach (FieldMapping memberStructure in EntityMetadataCache.GetColumns(entityType.GetType()))
             {
-                if (memberStructure.GetIsKey())
+                if (memberStructure.GetIsLazyLoading())
                 {
                     pendingLazyLoadingProperties.Add(memberStructure.GetPropertyName());
                 }
@@ -94,7 +94,7 @@ namespace EntityORM.Core
         {
             if (this.EntityState == EntityState.Modified || this.EntityState == EntityState.Unchanged) // Check the state of entity.
             {
-                if (EntityMetadataCache.FindColumn(typeof(EntityType), propertyName).GetIsKey() && this.PendingLazyLoadingProperties.Contains(propertyName)) // If the property is marked as lazy load and it is not already loaded.
+                if (EntityMetadataCache.FindColumn(typeof(EntityType), propertyName).GetIsLazyLoading() && this.PendingLazyLoadingProperties.Contains(propertyName)) // If the property is marked as lazy load and it is not already loaded.
                 {
                     this.PendingLazyLoadingProperties.Remove(propertyName);
 
@@ -123,7 +123,7 @@ namespace EntityORM.Core
 
                     Query query = new Query(this.GetType(), 1, condition); // Query required properties.
 
-                    query.QueryItems.Add(new QueryItem(memberStructure.GetColumnName(), memberStructure.GetAliasName(), memberStructure.GetPropertyName())); // Add the property to query.
+                    query.QueryItems.Add(new QueryItem(memberStructure.GetTableName(), memberStructure.GetAliasName(), memberStructure.GetPropertyName())); // Add the property to query.
 
                     using (IDataReader dataReader = new DAO<EntityType>().GetDataReader(query))
                     {

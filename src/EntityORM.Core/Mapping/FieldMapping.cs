@@ -9,21 +9,21 @@ namespace Mapping
     internal class FieldMapping
     {
         private PropertyInfo targetProperty;
-        private string columnName;
+        private string tableName;
         private string propertyName;
         private string aliasName;
         private FieldKind dataType;
-        private int ordinal;
-        private int length;
-        private RelationMapping aggregateKind;
-        private bool isKey;
-        private bool isIdentity;
-        private bool isReadOnly;
-        private bool isNullable;
-        private bool isCalculated;
-        private Nullable<Aggregate> aggregate;
+        private int size;
+        private int decimals;
+        private RelationMapping relation;
+        private bool isLazyLoading;
+        private bool isPrimaryKey;
         private bool isAutoNumber;
-        private bool isLoaded;
+        private bool isGuid;
+        private bool isGroup;
+        private Nullable<Aggregate> aggregate;
+        private bool isNotExists;
+        private bool isNullAsZero;
         private object defaultValue;
         private IRuleValidation validationRule;
 
@@ -37,14 +37,14 @@ namespace Mapping
             targetProperty = value;
         }
 
-        public string GetColumnName()
+        public string GetTableName()
         {
-            return columnName;
+            return tableName;
         }
 
-        public void SetColumnName(string value)
+        public void SetTableName(string value)
         {
-            columnName = value;
+            tableName = value;
         }
 
         public string GetPropertyName()
@@ -77,99 +77,54 @@ namespace Mapping
             dataType = value;
         }
 
-        public int GetOrdinal()
+        public int GetSize()
         {
-            return ordinal;
+            return size;
         }
 
-        public void SetOrdinal(int value)
+        public void SetSize(int value)
         {
-            ordinal = value;
+            size = value;
         }
 
-        public int GetLength()
+        public int GetDecimals()
         {
-            return length;
+            return decimals;
         }
 
-        public void SetLength(int value)
+        public void SetDecimals(int value)
         {
-            length = value;
+            decimals = value;
         }
 
-        public RelationMapping GetAggregateKind()
+        public RelationMapping GetRelation()
         {
-            return aggregateKind;
+            return relation;
         }
 
-        public void SetAggregateKind(RelationMapping value)
+        public void SetRelation(RelationMapping value)
         {
-            aggregateKind = value;
+            relation = value;
         }
 
-        public bool GetIsKey()
+        public bool GetIsLazyLoading()
         {
-            return isKey;
+            return isLazyLoading;
         }
 
-        public void SetIsKey(bool value)
+        public void SetIsLazyLoading(bool value)
         {
-            isKey = value;
+            isLazyLoading = value;
         }
 
-        public bool GetIsIdentity()
+        public bool GetIsPrimaryKey()
         {
-            return isIdentity;
+            return isPrimaryKey;
         }
 
-        public void SetIsIdentity(bool value)
+        public void SetIsPrimaryKey(bool value)
         {
-            isIdentity = value;
-        }
-
-        public bool GetIsReadOnly()
-        {
-            return isReadOnly;
-        }
-
-        public void SetIsReadOnly(bool value)
-        {
-            isReadOnly = value;
-        }
-
-        public bool GetIsNullable()
-        {
-            return isNullable;
-        }
-
-        public void SetIsNullable(bool value)
-        {
-            isNullable = value;
-        }
-
-        public bool IsAggregated()
-        {
-            return GetAggregateKind() != null;
-        }
-
-        public bool GetIsCalculated()
-        {
-            return isCalculated;
-        }
-
-        public void SetIsCalculated(bool value)
-        {
-            isCalculated = value;
-        }
-
-        public Nullable<Aggregate> GetAggregate()
-        {
-            return aggregate;
-        }
-
-        public void SetAggregate(Nullable<Aggregate> value)
-        {
-            aggregate = value;
+            isPrimaryKey = value;
         }
 
         public bool GetIsAutoNumber()
@@ -182,14 +137,59 @@ namespace Mapping
             isAutoNumber = value;
         }
 
-        public bool GetIsLoaded()
+        public bool GetIsGuid()
         {
-            return isLoaded;
+            return isGuid;
         }
 
-        public void SetIsLoaded(bool value)
+        public void SetIsGuid(bool value)
         {
-            isLoaded = value;
+            isGuid = value;
+        }
+
+        public bool HasRelation()
+        {
+            return GetRelation() != null;
+        }
+
+        public bool GetIsGroup()
+        {
+            return isGroup;
+        }
+
+        public void SetIsGroup(bool value)
+        {
+            isGroup = value;
+        }
+
+        public Nullable<Aggregate> GetAggregate()
+        {
+            return aggregate;
+        }
+
+        public void SetAggregate(Nullable<Aggregate> value)
+        {
+            aggregate = value;
+        }
+
+        public bool GetIsNotExists()
+        {
+            return isNotExists;
+        }
+
+        public void SetIsNotExists(bool value)
+        {
+            isNotExists = value;
+        }
+
+        public bool GetIsNullAsZero()
+        {
+            return isNullAsZero;
+        }
+
+        public void SetIsNullAsZero(bool value)
+        {
+            isNullAsZero = value;
         }
 
         public object GetDefaultValue()
@@ -219,7 +219,7 @@ namespace Mapping
 
         public void WriteValue(object entity, object value)
         {
-            if (IsAggregated())
+            if (HasRelation())
             {
                 GetTargetProperty().SetValue(entity, value, null);
                 return;

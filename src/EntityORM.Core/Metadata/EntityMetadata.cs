@@ -5,20 +5,20 @@ namespace Metadata
 {
     internal class EntityMetadata
     {
-        private bool isDirty;
+        private bool isDistinct;
         private string tableName;
-        private List<FieldMapping> keyFields;
-        private List<FieldMapping> dataFields;
-        private List<FieldMapping> computedFields;
+        private List<FieldMapping> columns;
+        private List<FieldMapping> primaryKeys;
+        private List<FieldMapping> validatedColumns;
 
-        public bool GetIsDirty()
+        public bool GetIsDistinct()
         {
-            return isDirty;
+            return isDistinct;
         }
 
-        public void SetIsDirty(bool value)
+        public void SetIsDistinct(bool value)
         {
-            isDirty = value;
+            isDistinct = value;
         }
 
         public string GetTableName()
@@ -31,34 +31,34 @@ namespace Metadata
             tableName = value;
         }
 
-        public List<FieldMapping> GetKeyFields()
+        public List<FieldMapping> GetColumns()
         {
-            return keyFields;
+            return columns;
         }
 
-        public void SetKeyFields(List<FieldMapping> value)
+        public void SetColumns(List<FieldMapping> value)
         {
-            keyFields = value;
+            columns = value;
         }
 
-        public List<FieldMapping> GetDataFields()
+        public List<FieldMapping> GetPrimaryKeys()
         {
-            return dataFields;
+            return primaryKeys;
         }
 
-        public void SetDataFields(List<FieldMapping> value)
+        public void SetPrimaryKeys(List<FieldMapping> value)
         {
-            dataFields = value;
+            primaryKeys = value;
         }
 
-        public List<FieldMapping> GetComputedFields()
+        public List<FieldMapping> GetValidatedColumns()
         {
-            return computedFields;
+            return validatedColumns;
         }
 
-        public void SetComputedFields(List<FieldMapping> value)
+        public void SetValidatedColumns(List<FieldMapping> value)
         {
-            computedFields = value;
+            validatedColumns = value;
         }
     }
 }

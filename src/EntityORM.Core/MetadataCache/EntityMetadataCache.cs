@@ -33,7 +33,7 @@ namespace MetadataCache
         public static bool IsDistinct(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.FullName].GetTable().GetIsDirty();
+            return entries[type.FullName].GetTable().GetIsDistinct();
         }
 
         public static string GetTableName(Type type)
@@ -45,7 +45,7 @@ namespace MetadataCache
         public static List<FieldMapping> GetColumns(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.FullName].GetTable().GetKeyFields();
+            return entries[type.FullName].GetTable().GetColumns();
         }
 
         public static FieldMapping FindColumn(Type type, string propertyName)
@@ -65,20 +65,20 @@ namespace MetadataCache
         public static List<FieldMapping> GetPrimaryKeys(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.FullName].GetTable().GetDataFields();
+            return entries[type.FullName].GetTable().GetPrimaryKeys();
         }
 
-        public static List<FieldMapping> GetAutoNumberColumns(Type type)
+        public static List<FieldMapping> GetValidatedColumns(Type type)
         {
             EnsureLoaded(type);
-            return entries[type.FullName].GetTable().GetComputedFields();
+            return entries[type.FullName].GetTable().GetValidatedColumns();
         }
 
         public static bool HasLazyColumns(Type type)
         {
             foreach (FieldMapping column in (GetColumns(type)))
             {
-                if (column.GetIsKey())
+                if (column.GetIsLazyLoading())
                 {
                     return true;
                 }
@@ -104,14 +104,14 @@ namespace MetadataCache
             if (!entries.ContainsKey(type.FullName))
             {
                 metadata = new EntityMetadata();
-                metadata.SetIsDirty(TypeHasAttribute(type, typeof(DistinctAttribute)));
+                metadata.SetIsDistinct(TypeHasAttribute(type, typeof(DistinctAttribute)));
                 metadata.SetTableName(GetMappedName(type));
                 entries.Add(type.FullName, new CacheEntry(new DaoInvoker(type), metadata));
                 try
                 {
-                    metadata.SetKeyFields(BuildColumns(type));
-                    metadata.SetDataFields(SelectIdentityFields(metadata.GetKeyFields()));
-                    metadata.SetComputedFields(SelectValidatedFields(metadata.GetKeyFields()));
+                    metadata.SetColumns(BuildColumns(type));
+                    metadata.SetPrimaryKeys(SelectPrimaryKeys(metadata.GetColumns()));
+                    metadata.SetValidatedColumns(SelectValidatedFields(metadata.GetColumns()));
                 }
                 catch
                 {
@@ -135,12 +135,12 @@ namespace MetadataCache
             return type.Name;
         }
 
-        private static List<FieldMapping> SelectIdentityFields(List<FieldMapping> columns)
+        private static List<FieldMapping> SelectPrimaryKeys(List<FieldMapping> columns)
         {
             List<FieldMapping> selected = new List<FieldMapping>();
             foreach (FieldMapping column in columns)
             {
-                if (column.GetIsIdentity())
+                if (column.GetIsPrimaryKey())
                 {
                     selected.Add(column);
                 }
@@ -238,21 +238,21 @@ namespace MetadataCache
             FieldMapping column = new FieldMapping();
             column.SetTargetProperty(property);
             column.SetPropertyName(property.Name);
-            column.SetColumnName(ReadAttributeValue(property, typeof(FromTableAttribute), GetMappedName(type)));
+            column.SetTableName(ReadAttributeValue(property, typeof(FromTableAttribute), GetMappedName(type)));
             column.SetAliasName(ReadAttributeValue(property, typeof(MapToAttribute), property.Name));
-            column.SetOrdinal(int.Parse(ReadAttributeValue(property, typeof(SizeAttribute), 0)));
-            column.SetLength(int.Parse(ReadAttributeValue(property, typeof(DecimalAttribute), 0)));
-            column.SetIsKey(PropertyHasAttribute(property, typeof(LazyLoadingAttribute)));
-            column.SetIsIdentity(PropertyHasAttribute(property, typeof(PrimaryKeyAttribute)));
-            column.SetIsReadOnly(PropertyHasAttribute(property, typeof(AutoNumberAttribute)));
-            column.SetIsNullable(PropertyHasAttribute(property, typeof(GuidAttribute)));
-            column.SetIsCalculated(PropertyHasAttribute(property, typeof(GroupAttribute)));
+            column.SetSize(int.Parse(ReadAttributeValue(property, typeof(SizeAttribute), 0)));
+            column.SetDecimals(int.Parse(ReadAttributeValue(property, typeof(DecimalAttribute), 0)));
+            column.SetIsLazyLoading(PropertyHasAttribute(property, typeof(LazyLoadingAttribute)));
+            column.SetIsPrimaryKey(PropertyHasAttribute(property, typeof(PrimaryKeyAttribute)));
+            column.SetIsAutoNumber(PropertyHasAttribute(property, typeof(AutoNumberAttribute)));
+            column.SetIsGuid(PropertyHasAttribute(property, typeof(GuidAttribute)));
+            column.SetIsGroup(PropertyHasAttribute(property, typeof(GroupAttribute)));
             column.SetAggregate(ReadAggregate(property));
-            column.SetIsAutoNumber(PropertyHasAttribute(property, typeof(NotExistsAttribute)));
-            column.SetIsLoaded(PropertyHasAttribute(property, typeof(NullAsZeroAttribute)));
+            column.SetIsNotExists(PropertyHasAttribute(property, typeof(NotExistsAttribute)));
+            column.SetIsNullAsZero(PropertyHasAttribute(property, typeof(NullAsZeroAttribute)));
             column.SetDefaultValue(ReadDefaultValue(property));
             column.SetValidationRule(CreateRuleValidation(property));
-            if (!column.GetIsAutoNumber())
+            if (!column.GetIsNotExists())
             {
                 if (property.PropertyType == typeof(string))
                 {
@@ -299,8 +299,8 @@ namespace MetadataCache
                                             if (IsEntityReference(property))
                                             {
                                                 EnsureLoaded(property.PropertyType);
-                                                column.SetAggregateKind(FindRelation(false, type, property.PropertyType));
-                                                if (column.GetAggregateKind() == null)
+                                                column.SetRelation(FindRelation(false, type, property.PropertyType));
+                                                if (column.GetRelation() == null)
                                                 {
                                                     throw new Exception(string.Format(TextHelpers.DecodeBase64("UAByAG8AcABlAHIAdAB5ACAAewAwAH0AIABpAG4AIAB0AGgAZQAgAGUAbgB0AGkAdAB5ACAAdAB5AHAAZQAgAHsAMQB9ACAAaABhAHYAZQAgAGEAIAByAGUAbABhAHQAaQBvAG4AIABvAG4AZQAtAHQAbwAtAG8AbgBlACAAdABvACAAZQBuAHQAaQB0AHkAIAB0AHkAcABlACAAewAyAH0AIABiAHUAdAAgAHQAaABlACAAewAzAH0AIABhAHQAdAByAGkAYgB1AHQAZQAgAGkAcwAgAG4AbwB0ACAAZgBvAHUAbgBkACAAaQBuACAAdABoAGUAIAB7ADIAfQAgAGUAbgB0AGkAdAB5ACAAdAB5AHAAZQAgACEA"), new object[] { property.Name, type.Name, property.PropertyType.Name, typeof(RelationMapping).Name }));
                                                 }
@@ -310,8 +310,8 @@ namespace MetadataCache
                                                 if (IsEntityCollection(property))
                                                 {
                                                     EnsureLoaded(property.PropertyType.GetGenericArguments()[0]);
-                                                    column.SetAggregateKind(FindRelation(true, type, property.PropertyType.GetGenericArguments()[0]));
-                                                    if (column.GetAggregateKind() == null)
+                                                    column.SetRelation(FindRelation(true, type, property.PropertyType.GetGenericArguments()[0]));
+                                                    if (column.GetRelation() == null)
                                                     {
                                                         throw new Exception(string.Format(TextHelpers.DecodeBase64("UAByAG8AcABlAHIAdAB5ACAAewAwAH0AIABpAG4AIAB0AGgAZQAgAGUAbgB0AGkAdAB5ACAAdAB5AHAAZQAgAHsAMQB9ACAAaABhAHYAZQAgAGEAIAByAGUAbABhAHQAaQBvAG4AIABvAG4AZQAtAHQAbwAtAG0AYQBuAHkAIAB0AG8AIABlAG4AdABpAHQAeQAgAHQAeQBwAGUAIAB7ADIAfQAgAGIAdQB0ACAAdABoAGUAIAB7ADMAfQAgAGEAdAB0AHIAaQBiAHUAdABlACAAaQBzACAAbgBvAHQAIABmAG8AdQBuAGQAIABpAG4AIAB0AGgAZQAgAHsAMgB9ACAAZQBuAHQAaQB0AHkAIAB0AHkAcABlACAAIQA="), new object[] { property.Name, type.Name, property.PropertyType.GetGenericArguments()[0].Name, typeof(RelationMapping).Name }));
                                                     }
