@@ -167,7 +167,7 @@ namespace EntityORM
         {
             System.Text.StringBuilder builder = new System.Text.StringBuilder(TextUtil.DecodeBase64Unicode("cwBlAGwAZQBjAHQAIAA="));
 
-            // BUild comm
+            // Write distinct if asked
             if (query.IsDistinct)
             {
                 builder.Append(TextUtil.DecodeBase64Unicode("ZABpAHMAdABpAG4AYwB0ACAA"));
@@ -270,20 +270,13 @@ namespace EntityORM
 
         private void AppendAggregates(System.Text.StringBuilder builder, System.Collections.Generic.List<EntityORM.Core.QueryItem> items, string function)
         {
-            // Write **** (Aggregated) data
+            // Write the aggregated data
             if (items.Count > 0)
             {
                 builder.Append(TextUtil.DecodeBase64Unicode("LAAgAA=="));
                 foreach (var item in items)
                 {
-                    var target = builder;
-                    var format = TextUtil.DecodeBase64Unicode("ewAwAH0AKAB7ADEAfQAuAHsAMgB9ACkAIABhAHMAIAB7ADMAfQAsACAA");
-                    System.Object[] args =
-                    {
-                        function, item.Table, item.Field,
-                        item.Alias
-                    };
-                    target.Append(string.Format(format, args));
+                    builder.Append(string.Format(TextUtil.DecodeBase64Unicode("ewAwAH0AKAB7ADEAfQAuAHsAMgB9ACkAIABhAHMAIAB7ADMAfQAsACAA"), function, item.Table, item.Field, item.Alias));
                 }
 
                 builder.Remove(builder.Length - 2, 2);

@@ -193,16 +193,16 @@ public class SqlServer : IDataProvider
 		if (query.CountItems.Count > 0)
 		{
 			stringBuilder.Append(StringHelper.DecodeBase64Text("LAAgAA=="));
-			foreach (var item2 in query.CountItems)
+			foreach (var countItem in query.CountItems)
 			{
-				stringBuilder.Append(string.Format(StringHelper.DecodeBase64Text("YwBvAHUAbgB0ACgAKgApACAAYQBzACAAewAwAH0ALAAgAA=="),item2));
+				stringBuilder.Append(string.Format(StringHelper.DecodeBase64Text("YwBvAHUAbgB0ACgAKgApACAAYQBzACAAewAwAH0ALAAgAA=="),countItem));
 			}
 			stringBuilder.Remove(stringBuilder.Length - 2, 2);
 		}
-		AppendColumIf(stringBuilder, query.SumItems, StringHelper.DecodeBase64Text("cwB1AG0A"));
-		AppendColumIf(stringBuilder, query.LargestItems, StringHelper.DecodeBase64Text("bQBhAHgA"));
-		AppendColumIf(stringBuilder, query.AverageItems, StringHelper.DecodeBase64Text("YQB2AGcA"));
-		AppendColumIf(stringBuilder, query.SmallestItems, StringHelper.DecodeBase64Text("bQBpAG4A"));
+		AppendAggregates(stringBuilder, query.SumItems, StringHelper.DecodeBase64Text("cwB1AG0A"));
+		AppendAggregates(stringBuilder, query.LargestItems, StringHelper.DecodeBase64Text("bQBhAHgA"));
+		AppendAggregates(stringBuilder, query.AverageItems, StringHelper.DecodeBase64Text("YQB2AGcA"));
+		AppendAggregates(stringBuilder, query.SmallestItems, StringHelper.DecodeBase64Text("bQBpAG4A"));
 		stringBuilder.Append(string.Format(StringHelper.DecodeBase64Text("IABmAHIAbwBtACAAewAwAH0AIAA="),query.TableName));
 		stringBuilder.Append(string.Format(StringHelper.DecodeBase64Text("ewAwAH0AIAA="),query.JoinCondition));
 		if (query.Condition.ToString() != null)
@@ -212,9 +212,9 @@ public class SqlServer : IDataProvider
 		if (query.GroupItems.Count > 0)
 		{
 			stringBuilder.Append(StringHelper.DecodeBase64Text("ZwByAG8AdQBwACAAYgB5ACAA"));
-			foreach (var item3 in query.GroupItems)
+			foreach (var groupItem in query.GroupItems)
 			{
-				stringBuilder.Append(string.Format(StringHelper.DecodeBase64Text("ewAwAH0ALAAgAA=="),item3));
+				stringBuilder.Append(string.Format(StringHelper.DecodeBase64Text("ewAwAH0ALAAgAA=="),groupItem));
 			}
 			stringBuilder.Remove(stringBuilder.Length - 2, 2);
 			stringBuilder.Append(StringHelper.DecodeBase64Text("IAA="));
@@ -226,16 +226,16 @@ public class SqlServer : IDataProvider
 		return stringBuilder.ToString();
 	}
 
-	private void AppendColumIf(StringBuilder sb, System.Collections.Generic.List<QueryItem> column, string function)
+	private void AppendAggregates(StringBuilder builder, System.Collections.Generic.List<QueryItem> items, string function)
 	{
-		if (column.Count > 0)
+		if (items.Count > 0)
 		{
-			sb.Append(StringHelper.DecodeBase64Text("LAAgAA=="));
-			foreach (QueryItem item in column)
+			builder.Append(StringHelper.DecodeBase64Text("LAAgAA=="));
+			foreach (QueryItem item in items)
 			{
-				sb.Append(string.Format(StringHelper.DecodeBase64Text("ewAwAH0AKAB7ADEAfQAuAHsAMgB9ACkAIABhAHMAIAB7ADMAfQAsACAA"), function, item.Table, item.Field, item.Alias));
+				builder.Append(string.Format(StringHelper.DecodeBase64Text("ewAwAH0AKAB7ADEAfQAuAHsAMgB9ACkAIABhAHMAIAB7ADMAfQAsACAA"), function, item.Table, item.Field, item.Alias));
 			}
-			sb.Remove(sb.Length - 2, 2);
+			builder.Remove(builder.Length - 2, 2);
 		}
 	}
 
