@@ -14,10 +14,6 @@ namespace CacheModel
             SetTable(table);
         }
 
-        static CacheEntry()
-        {
-        }
-
         public DaoInvoker GetDao()
         {
             return _dao;

@@ -52,10 +52,10 @@ namespace ProxyGeneration
                 return entityType;
             }
 
-            AssemblyBuilder _assemblyBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(TextHelpers.DecodeBase64("TwBiAGoAZQBjAHQAUwBlAHIAdgBlAHIAUAByAG8AeABpAGUAcwA=")), AssemblyBuilderAccess.Run);
-            TypeBuilder _typeBuilder = _assemblyBuilder.DefineDynamicModule(TextHelpers.DecodeBase64("UAByAG8AeABpAGUAcwA=")).DefineType(entityType.FullName, TypeAttributes.Public | TypeAttributes.Class | TypeAttributes.AutoClass | TypeAttributes.AnsiClass | TypeAttributes.BeforeFieldInit, entityType);
+            AssemblyBuilder assemblyBuilder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(TextHelpers.DecodeBase64("TwBiAGoAZQBjAHQAUwBlAHIAdgBlAHIAUAByAG8AeABpAGUAcwA=")), AssemblyBuilderAccess.Run);
+            TypeBuilder typeBuilder = assemblyBuilder.DefineDynamicModule(TextHelpers.DecodeBase64("UAByAG8AeABpAGUAcwA=")).DefineType(entityType.FullName, TypeAttributes.Public | TypeAttributes.Class | TypeAttributes.AutoClass | TypeAttributes.AnsiClass | TypeAttributes.BeforeFieldInit, entityType);
 
-            ILGenerator iLGenerator = _typeBuilder.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new Type[0]).GetILGenerator();
+            ILGenerator iLGenerator = typeBuilder.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new Type[0]).GetILGenerator();
             iLGenerator.Emit(OpCodes.Ldarg_0);
             iLGenerator.Emit(OpCodes.Call, entityType.GetConstructor(new Type[0]));
             iLGenerator.Emit(OpCodes.Ret);
@@ -64,12 +64,12 @@ namespace ProxyGeneration
             {
                 if (!propertyInfo.IsDefined(typeof(NotExistsAttribute), false) && propertyInfo.GetSetMethod() != null && propertyInfo.GetSetMethod().IsVirtual)
                 {
-                    DefineGetter(_typeBuilder, entityType, propertyInfo);
-                    DefineSetter(_typeBuilder, entityType, propertyInfo);
+                    DefineGetter(typeBuilder, entityType, propertyInfo);
+                    DefineSetter(typeBuilder, entityType, propertyInfo);
                 }
             }
 
-            Type type = _typeBuilder.CreateType();
+            Type type = typeBuilder.CreateType();
             proxyTypes.Add(entityType, type);
             return type;
         }
@@ -78,10 +78,10 @@ namespace ProxyGeneration
         {
             if (EntityORM.Core.Config.AutomaticLazyLoading)
             {
-                ILGenerator iLGenerator = typeBuilder.DefineMethod("get_" + property.Name, MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.SpecialName, property.PropertyType, null).GetILGenerator();
+                ILGenerator iLGenerator = typeBuilder.DefineMethod("get_" + property.Name, MethodAttributes.Public | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.SpecialName, property.PropertyType, null).GetILGenerator();
                 iLGenerator.Emit(OpCodes.Ldarg_0);
                 iLGenerator.Emit(OpCodes.Ldstr, property.Name);
-                iLGenerator.Emit(OpCodes.Call, baseType.GetMethod("OnLazyLoading", BindingFlags.Instance | BindingFlags.Public));
+                iLGenerator.Emit(OpCodes.Call, baseType.GetMethod(LazyLoadingMethodName, BindingFlags.Instance | BindingFlags.Public));
                 iLGenerator.Emit(OpCodes.Ldarg_0);
                 iLGenerator.Emit(OpCodes.Call, property.GetGetMethod());
                 iLGenerator.Emit(OpCodes.Ret);
@@ -92,7 +92,7 @@ namespace ProxyGeneration
         {
             if (EntityORM.Core.Config.AutomaticMarkChanged)
             {
-                ILGenerator iLGenerator = typeBuilder.DefineMethod("set_" + property.Name, MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.SpecialName, typeof(void), new Type[]
+                ILGenerator iLGenerator = typeBuilder.DefineMethod("set_" + property.Name, MethodAttributes.Public | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.SpecialName, typeof(void), new Type[]
                 {
 					property.PropertyType
 				}).GetILGenerator();
