@@ -16,10 +16,10 @@ namespace EntityORM.Core
         static public EntityType New()
         {
             // create an instance of <typeparam name="EntityType"/> with Added state.
-            EntityType entityType = (EntityType)EntityProxyFactory.CreateProxy(typeof(EntityType), EntityState.Added);
+            EntityType entity = (EntityType)EntityProxyFactory.CreateProxy(typeof(EntityType), EntityState.Added);
 
             // iterate through uninitialize entity properties and instantiate them if it's a one-to-many and many to many collection.
-            foreach (FieldMapping entityAttributesStructure in EntityMetadataCache.GetColumns(entityType.GetType()))
+            foreach (FieldMapping entityAttributesStructure in EntityMetadataCache.GetColumns(entity.GetType()))
             {
                 if (entityAttributesStructure.HasRelation())
                 {
@@ -39,21 +39,21 @@ namespace EntityORM.Core
                     }
 
                     // initialize property with an instance of type.
-                    entityAttributesStructure.WriteValue(entityType, Activator.CreateInstance(type));
+                    entityAttributesStructure.WriteValue(entity, Activator.CreateInstance(type));
                 }
                 else
                 {
                     if (entityAttributesStructure.GetDefaultValue() != null)
                     {
-                        entityAttributesStructure.WriteValue(entityType, entityAttributesStructure.GetDefaultValue());
+                        entityAttributesStructure.WriteValue(entity, entityAttributesStructure.GetDefaultValue());
                     }
                 }
             }
 
-            setLazyLoadingProperties(entityType);
+            setLazyLoadingProperties(entity);
 
             // return entity type.
-            return entityType;
+            return entity;
         }
 
         /// <summary>
@@ -63,19 +63,19 @@ namespace EntityORM.Core
         internal static EntityType NewDetached()
         {
             // create an instance of <typeparam name="EntityType"/>.
-            EntityType entityType = (EntityType)EntityProxyFactory.CreateProxy(typeof(EntityType), EntityState.Detached);
+            EntityType entity = (EntityType)EntityProxyFactory.CreateProxy(typeof(EntityType), EntityState.Detached);
 
-            setLazyLoadingProperties(entityType);
+            setLazyLoadingProperties(entity);
 
             // return entity type.
-            return entityType;
+            return entity;
         }
 
-        private static void setLazyLoadingProperties(EntityType entityType)
+        private static void setLazyLoadingProperties(EntityType entity)
         {
             List<string> pendingLazyLoadingProperties = new List<string>();
 
-            foreach (FieldMapping memberStructure in EntityMetadataCache.GetColumns(entityType.GetType()))
+            foreach (FieldMapping memberStructure in EntityMetadataCache.GetColumns(entity.GetType()))
             {
                 if (memberStructure.GetIsLazyLoading())
                 {
@@ -83,7 +83,7 @@ namespace EntityORM.Core
                 }
             }
 
-            entityType.GetType().GetProperty(TextHelpers.DecodeBase64("UABlAG4AZABpAG4AZwBMAGEAegB5AEwAbwBhAGQAaQBuAGcAUAByAG8AcABlAHIAdABpAGUAcwA=")).SetValue(entityType, pendingLazyLoadingProperties, null);
+            entity.GetType().GetProperty(TextHelpers.DecodeBase64("UABlAG4AZABpAG4AZwBMAGEAegB5AEwAbwBhAGQAaQBuAGcAUAByAG8AcABlAHIAdABpAGUAcwA=")).SetValue(entity, pendingLazyLoadingProperties, null);
         }
 
         /// <summary>
